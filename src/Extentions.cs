@@ -1,9 +1,6 @@
-using IL.JollyCoop.JollyHUD;
-using MonoMod;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Unity.Jobs;
 using UnityEngine;
 
 namespace TheMurderer
