@@ -64,9 +64,9 @@ namespace TheMurderer
 
 		private static bool Vulture_SpearStick(On.Vulture.orig_SpearStick orig, Vulture self, Weapon source, float dmg, BodyChunk chunk, PhysicalObject.Appendage.Pos appPos, Vector2 direction)
 		{
-			// Forcing true makes the knife stick regardless of vulture armor. This applies always,
-			// or only during bloodlust when IgnoreArmorOnlyBloodlust is set.
-			if (source is MurderKnife knife && chunk != null && (MurderEnums.TryGetBloodlustFromKnife(knife) || !MurderOptions.IgnoreArmorOnlyBloodlust.Value))
+			// With IgnoreVultMask on, forcing true makes the knife stick regardless of vulture armor.
+			// This applies always, or only during bloodlust when IgnoreArmorOnlyBloodlust is set.
+			if (source is MurderKnife knife && chunk != null && (MurderEnums.TryGetBloodlustFromKnife(knife) || !MurderOptions.IgnoreArmorOnlyBloodlust.Value) && MurderOptions.IgnoreVultMask.Value)
 			{
 				return true;
 			}
