@@ -55,7 +55,6 @@ public class ProcessManager
 
 public class RainWorldGame
 {
-    public ProcessManager manager;
     public World world;
     public GameSession session;
     public RoomCamera[] cameras = new RoomCamera[0];
@@ -63,7 +62,6 @@ public class RainWorldGame
 
     public RainWorldGame(ProcessManager manager) => Run<On.RainWorldGame.orig_ctor>((s, m) =>
     {
-        s.manager = m;
         s.world = new World(s);
         s.session = m.arenaSitting ? new ArenaGameSession(s) : new StoryGameSession(m.storyCharacter, s);
     })(this, manager);
@@ -554,7 +552,7 @@ public class Player : Creature
 
     public struct InputPackage
     {
-        public int x, y;
+        public int y;
         public bool pckp;
     }
 

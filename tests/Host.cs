@@ -73,7 +73,7 @@ public static class Host
         for (int i = 0; i < times; i++) room.Update();
     }
 
-    // Sets a Remix setting for the length of a using block.
+    // Sets a Remix setting, or turns on a flag of the game that is off, for the length of a using block.
     public static IDisposable Set<T>(Configurable<T> setting, T value)
     {
         var old = setting.Value;
