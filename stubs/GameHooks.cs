@@ -21,9 +21,9 @@ namespace On
             if (!chains.TryGetValue((hooks, body), out var chain))
             {
                 chain = body;
+                var args = typeof(T).GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
                 foreach (var hook in hooks.GetInvocationList())
                 {
-                    var args = typeof(T).GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
                     chain = Expression.Lambda<T>(Expression.Invoke(Expression.Constant(hook), args.Prepend<Expression>(Expression.Constant(chain, typeof(T)))), args).Compile();
                 }
                 chains[(hooks, body)] = chain;
