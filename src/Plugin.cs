@@ -67,7 +67,7 @@ public class Plugin : BaseUnityPlugin
             // A watery room (unless inverted, or with the default water level below -10) keeps the
             // fall from counting, and arena challenges with out-of-bounds protection never count
             // it.
-            bool flag = self.firstChunk.pos.y < num && (!self.room.water || self.room.waterInverted || self.room.defaultWaterLevel < -10) && !(self.room.game.IsArenaSession && self.room.game.GetArenaGameSession.chMeta != null && self.room.game.GetArenaGameSession.chMeta.oobProtect);
+            bool flag = self.room != null && self.firstChunk.pos.y < num && (!self.room.water || self.room.waterInverted || self.room.defaultWaterLevel < -10) && !(self.room.game.IsArenaSession && self.room.game.GetArenaGameSession.chMeta != null && self.room.game.GetArenaGameSession.chMeta.oobProtect);
 
             // Death is skipped either during the short invulnerability window after a previous
             // cheat or while cheat charges remain; rain deaths, deletions and an already-dead

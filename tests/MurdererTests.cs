@@ -81,6 +81,13 @@ public class MurdererTests
         fallen.firstChunk.pos = new Vector2(0f, -600f);
         fallen.Die();
         Assert.True(fallen.dead);
+
+        var (_, inShortcut, inShortcutState) = Murderer(food: 0);
+        inShortcutState.bloodlusttimer = 100;
+        inShortcut.room = null;
+        inShortcut.firstChunk.pos = new Vector2(0f, -600f);
+        inShortcut.Die();
+        Assert.True(inShortcut.dead);
     }
 
     [Fact]
