@@ -36,10 +36,10 @@ public class Plugin : BaseUnityPlugin
         On.Player.CanIPickThisUp += MurderGrab;
         On.AbstractPhysicalObject.Realize += MurderRealize;
         On.Player.PickupCandidate += KnifePriority;
-        On.ArenaGameSession.ctor += MurderKnifeSpawnArena;
-        On.ArenaGameSession.Update += MurderKnifeSpawnArena2;
-        On.RainWorldGame.ctor += MurderKnifeSpawn;
-        On.RainWorldGame.Update += MurderKnifeSpawn2;
+        On.ArenaGameSession.ctor += ArenaGameSession_ctor;
+        On.ArenaGameSession.Update += MurderKnifeSpawnArena;
+        On.RainWorldGame.ctor += RainWorldGame_ctor;
+        On.RainWorldGame.Update += MurderKnifeSpawn;
 
         // Player miscellaneous
         On.Player.ctor += Player_ctor;
@@ -56,23 +56,23 @@ public class Plugin : BaseUnityPlugin
             // Mirrors the game's own out-of-bounds kill height: a fall below this y is treated as
             // leaving the room, and cheating death is refused so the player is not stuck falling
             // forever.
-            float num = -self.firstChunk.restrictInRoomRange + 1f;
+            float killHeight = -self.firstChunk.restrictInRoomRange + 1f;
             if (self.firstChunk.restrictInRoomRange == self.firstChunk.defaultRestrictInRoomRange)
             {
                 // With the default room restriction the threshold is clamped to at least -500, or
                 // -250 while wall climbing; for example a restriction of 1000 gives 1 - 1000 =
                 // -999, clamped to -500.
-                num = ((self.bodyMode != Player.BodyModeIndex.WallClimb) ? Mathf.Max(num, -500f) : Mathf.Max(num, -250f));
+                killHeight = ((self.bodyMode != Player.BodyModeIndex.WallClimb) ? Mathf.Max(killHeight, -500f) : Mathf.Max(killHeight, -250f));
             }
             // A watery room (unless inverted, or with the default water level below -10) keeps the
             // fall from counting, and arena challenges with out-of-bounds protection never count
             // it.
-            bool flag = self.room != null && self.firstChunk.pos.y < num && (!self.room.water || self.room.waterInverted || self.room.defaultWaterLevel < -10) && !(self.room.game.IsArenaSession && self.room.game.GetArenaGameSession.chMeta != null && self.room.game.GetArenaGameSession.chMeta.oobProtect);
+            bool fellOutOfRoom = self.room != null && self.firstChunk.pos.y < killHeight && (!self.room.water || self.room.waterInverted || self.room.defaultWaterLevel < -10) && !(self.room.game.IsArenaSession && self.room.game.GetArenaGameSession.chMeta != null && self.room.game.GetArenaGameSession.chMeta.oobProtect);
 
             // Death is skipped either during the short invulnerability window after a previous
             // cheat or while cheat charges remain; rain deaths, deletions and an already-dead
             // player always fall through to the original Die.
-            if (self.room != null && self.rainDeath < 1f && !flag && !self.slatedForDeletetion && !self.dead && (murd.invtimer > 0 || murd.cheatDeathCount > 0))
+            if (self.room != null && self.rainDeath < 1f && !fellOutOfRoom && !self.slatedForDeletetion && !self.dead && (murd.invtimer > 0 || murd.cheatDeathCount > 0))
             {
                 if (self.State is HealthState healthState)
                 {
@@ -134,7 +134,7 @@ public class Plugin : BaseUnityPlugin
 
 
 
-    private void MurderKnifeSpawn(On.RainWorldGame.orig_ctor orig, RainWorldGame self, ProcessManager manager)
+    private void RainWorldGame_ctor(On.RainWorldGame.orig_ctor orig, RainWorldGame self, ProcessManager manager)
     {
         orig(self, manager);
         // A static flag set on every game construction arms a one-time knife spawn that the update
@@ -142,7 +142,7 @@ public class Plugin : BaseUnityPlugin
         SpawnTheKnife = true;
     }
 
-    private void MurderKnifeSpawn2(On.RainWorldGame.orig_Update orig, RainWorldGame self)
+    private void MurderKnifeSpawn(On.RainWorldGame.orig_Update orig, RainWorldGame self)
     {
         orig(self);
         // Spawning waits until all players are realized and the first living player's room is
@@ -152,15 +152,15 @@ public class Plugin : BaseUnityPlugin
         {
             // Cleared before spawning so the hook runs once per game even if a spawn below fails.
             SpawnTheKnife = false;
-            int therealizedinstancesofthisobject = 0;
-            int howmanymurderers = 0;
+            int knivesPresent = 0;
+            int murderers = 0;
             foreach (List<PhysicalObject> list in self.FirstAlivePlayer.Room.realizedRoom.physicalObjects)
             {
-                foreach (PhysicalObject pp in list)
+                foreach (PhysicalObject obj in list)
                 {
-                    if (pp is MurderKnife)
+                    if (obj is MurderKnife)
                     {
-                        therealizedinstancesofthisobject++;
+                        knivesPresent++;
                     }
                 }
             }
@@ -169,16 +169,15 @@ public class Plugin : BaseUnityPlugin
                 Player player = ac.realizedCreature as Player;
                 if (MurderEnums.IsMurderer(player))
                 {
-                    howmanymurderers++;
+                    murderers++;
                 }
             }
             // Knives already in the room count toward the quota, so reloading a shelter that still
             // holds knives does not duplicate them; for example 2 murderers and 1 existing knife
             // spawn only 1 more.
-            int knivesPresent = therealizedinstancesofthisobject;
             foreach (AbstractCreature absPlayer in self.Players)
             {
-                if (knivesPresent >= howmanymurderers)
+                if (knivesPresent >= murderers)
                 {
                     break;
                 }
@@ -204,13 +203,13 @@ public class Plugin : BaseUnityPlugin
         }
     }
 
-    private void MurderKnifeSpawnArena(On.ArenaGameSession.orig_ctor orig, ArenaGameSession self, RainWorldGame game)
+    private void ArenaGameSession_ctor(On.ArenaGameSession.orig_ctor orig, ArenaGameSession self, RainWorldGame game)
     {
         orig(self, game);
         SpawnTheKnifeArena = true;
     }
 
-    private void MurderKnifeSpawnArena2(On.ArenaGameSession.orig_Update orig, ArenaGameSession self)
+    private void MurderKnifeSpawnArena(On.ArenaGameSession.orig_Update orig, ArenaGameSession self)
     {
         orig(self);
         // Arena waits until every player is realized; unlike story mode it does not count existing
