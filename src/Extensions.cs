@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RWCustom;
 using UnityEngine;
 
 namespace TheMurderer
@@ -327,11 +328,11 @@ namespace TheMurderer
 			if (this.invtimer > 0) this.invtimer--;
 			if (this.bloodlustcooldown > 0)
 			{
-				Vector2 val = global::RWCustom.Custom.RNV();
+				Vector2 direction = Custom.RNV();
 				if (player.room != null)
-					player.room.AddObject(new Spark(player.mainBodyChunk.pos + val * UnityEngine.Random.value * 40f, val * Mathf.Lerp(4f, 10f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 8));
+					player.room.AddObject(new Spark(player.mainBodyChunk.pos + direction * UnityEngine.Random.value * 40f, direction * Mathf.Lerp(4f, 10f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 8));
 				if (player.room != null)
-					player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, global::RWCustom.Custom.RNV() * 5f * UnityEngine.Random.value, 0.9f));
+					player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, Custom.RNV() * 5f * UnityEngine.Random.value, 0.9f));
 				this.bloodlustcooldown--;
 			}
 			// Charging is possible only while bloodlust is off, the cooldown has ended, and the
@@ -347,9 +348,9 @@ namespace TheMurderer
 					{
 						player.spearOnBack.interactionLocked = true;
 					}
-					Vector2 val = global::RWCustom.Custom.RNV();
+					Vector2 direction = Custom.RNV();
 					if (player.room != null)
-						player.room.AddObject(new Spark(player.mainBodyChunk.pos + val * UnityEngine.Random.value * 40f, val * Mathf.Lerp(4f, 10f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 8));
+						player.room.AddObject(new Spark(player.mainBodyChunk.pos + direction * UnityEngine.Random.value * 40f, direction * Mathf.Lerp(4f, 10f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 8));
 					this.bloodlustcharge++;
 				}
 				// The charge drains only when both pickup and up are released. Releasing just one
@@ -371,7 +372,7 @@ namespace TheMurderer
 					for (int i = 0; i < 10; i++)
 					{
 						if (player.room != null)
-							player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, global::RWCustom.Custom.RNV() * 5f * UnityEngine.Random.value, 1f));
+							player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, Custom.RNV() * 5f * UnityEngine.Random.value, 1f));
 					}
 					if (player.room != null)
 						player.room.PlaySound(SoundID.Fire_Spear_Explode, player.mainBodyChunk.pos);
@@ -400,15 +401,15 @@ namespace TheMurderer
 					this.redlight = new LightSource(player.mainBodyChunk.pos, false, Color.red, player)
 					{
 						requireUpKeep = true,
-						setRad = new float?(100f),
-						setAlpha = new float?(1f),
+						setRad = 100f,
+						setAlpha = 1f,
 						noGameplayImpact = true
 					};
 					player.room.AddObject(this.redlight);
 				}
-				Vector2 val = global::RWCustom.Custom.RNV();
+				Vector2 direction = Custom.RNV();
 				if (player.room != null)
-					player.room.AddObject(new Spark(player.mainBodyChunk.pos + val * UnityEngine.Random.value * 40f, val * Mathf.Lerp(4f, 30f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 18));
+					player.room.AddObject(new Spark(player.mainBodyChunk.pos + direction * UnityEngine.Random.value * 40f, direction * Mathf.Lerp(4f, 30f, UnityEngine.Random.value), Color.Lerp(Color.black, Color.red, UnityEngine.Random.value), null, 4, 18));
 				this.lastbloodlustenabled = true;
 				this.bloodlusttimer--;
 			}
@@ -438,7 +439,7 @@ namespace TheMurderer
 					for (int j = 0; j < 5; j++)
 					{
 						if (player.room != null)
-							player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, global::RWCustom.Custom.RNV() * 5f * UnityEngine.Random.value, 1f));
+							player.room.AddObject(new Explosion.ExplosionSmoke(player.mainBodyChunk.pos, Custom.RNV() * 5f * UnityEngine.Random.value, 1f));
 					}
 					if (player.room != null)
 						player.room.PlaySound(SoundID.Fire_Spear_Ignite, player.mainBodyChunk, false, 0.5f, 1f);
@@ -452,7 +453,7 @@ namespace TheMurderer
 				// stayAlive must be renewed every update, or a light with requireUpKeep removes
 				// itself.
 				this.redlight.stayAlive = true;
-				this.redlight.setPos = new Vector2?(player.mainBodyChunk.pos);
+				this.redlight.setPos = player.mainBodyChunk.pos;
 				if (this.redlight.slatedForDeletetion)
 				{
 					this.redlight = null;
@@ -479,7 +480,7 @@ namespace TheMurderer
 			}
 			else
 			{
-				return orig.Invoke(moon, item);
+				return orig(moon, item);
 			}
 		}
 
