@@ -25,8 +25,8 @@ public static class MurderEnums
         MurderKnifeDialogue = new SLOracleBehaviorHasMark.MiscItemType(nameof(MurderKnifeDialogue), true);
     }
     /// <summary>
-    /// The order is the reverse of nothing in particular, but each field is nulled after Unregister
-    /// so a second call is harmless through the null-conditional.
+    /// Each field is nulled after Unregister, so a second call is harmless through the
+    /// null-conditional.
     /// </summary>
     public static void UnregisterEnums()
     {

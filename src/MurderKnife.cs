@@ -59,7 +59,7 @@ public class MurderKnife : Spear
     public override void ChangeMode(Weapon.Mode newMode)
     {
         base.ChangeMode(newMode);
-        if (MurderEnums.KnifeCWT.TryGetValue(this, out KnifeRef knifeRef) && (newMode == Weapon.Mode.Carried || newMode == Weapon.Mode.OnBack))
+        if (MurderEnums.KnifeCWT.TryGetValue(this, out _) && (newMode == Weapon.Mode.Carried || newMode == Weapon.Mode.OnBack))
         {
             MurderEnums.KnifeCWT.Remove(this);
         }
@@ -75,7 +75,7 @@ public class MurderKnife : Spear
             {
                 // Add throws on an existing key, so an entry left from an earlier throw is kept
                 // and not replaced.
-                if (!MurderEnums.KnifeCWT.TryGetValue(this, out KnifeRef knifeRef))
+                if (!MurderEnums.KnifeCWT.TryGetValue(this, out _))
                 {
                     MurderEnums.KnifeCWT.Add(this, new KnifeRef(player, this));
                 }

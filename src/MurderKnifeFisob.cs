@@ -39,7 +39,7 @@ public class MurderKnifeIcon : Icon
     }
     public override Color SpriteColor(int data)
     {
-        return UnityEngine.Color.red;
+        return Color.red;
     }
     public override string SpriteName(int data)
     {
