@@ -71,9 +71,9 @@ public class MurderOptions : OptionInterface
     public static Configurable<bool> MurderKnifeArena;
 
     public static Configurable<int> BloodlustCooldownConfig;
-    Menu.Remix.MixedUI.UIelement[] OpTab1Options;
-    Menu.Remix.MixedUI.UIelement[] OpTab2Options;
-    Menu.Remix.MixedUI.UIelement[] OpTab3Options;
+    UIelement[] OpTab1Options;
+    UIelement[] OpTab2Options;
+    UIelement[] OpTab3Options;
 
     public static Configurable<string> SelectedKnifeSkin;
     public static Configurable<bool> KnifeReturnOnlyBloodlust;
